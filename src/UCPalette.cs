@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -12,16 +11,6 @@ using System.Windows.Shapes;
 
 namespace InkPresentationSample_StrokeSize
 {
-    public enum Style
-    {
-        AlwaysShow = 0,
-        Toggle = 1,
-    }
-
-
-    public delegate void PaletteEventHandler(Color color);
-
-
     public class UCColorPalette : Control
     {
         Canvas _cvMyself;
