@@ -62,9 +62,9 @@ namespace System.Windows.Interop
         {
             var e = new MouseEventArgs(point);
             var over = Ancestors(Hit(Page, point)).ToList();
-            foreach (var left in _over.Except(over).ToList())
+            foreach (var left in _over.Except(over))
                 left.Raise("MouseLeave", e);
-            foreach (var entered in over.Except(_over).ToList())
+            foreach (var entered in over.Except(_over))
                 entered.Raise("MouseEnter", e);
             _over = over;
             foreach (var element in Ancestors(UIElement.Captured ?? over.FirstOrDefault()).ToList())
