@@ -94,7 +94,8 @@ namespace InkPresentationSample_StrokeSize
         {
 
             Stream stream = GetType().Assembly.GetManifestResourceStream("InkPresentationSample_StrokeSize.HFSlider.xaml");
-            _cvMyself = this.InitializeFromXaml(new StreamReader(stream).ReadToEnd()) as Canvas;
+            using (StreamReader oReader = new StreamReader(stream))
+                _cvMyself = this.InitializeFromXaml(oReader.ReadToEnd()) as Canvas;
 
             _cvSliderHandle = _cvMyself.FindName("_cvSliderHandle") as Canvas;
             _cvSliderZone = _cvMyself.FindName("_cvSliderZone") as Canvas;

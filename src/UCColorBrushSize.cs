@@ -98,7 +98,8 @@ namespace InkPresentationSample_StrokeSize
         public UCColorBrushSize()
         {
             Stream stream = GetType().Assembly.GetManifestResourceStream("InkPresentationSample_StrokeSize.UCBrushSize.xaml");
-            _cvMyself = this.InitializeFromXaml(new StreamReader(stream).ReadToEnd()) as Canvas;
+            using (StreamReader oReader = new StreamReader(stream))
+                _cvMyself = this.InitializeFromXaml(oReader.ReadToEnd()) as Canvas;
 
             _elSize = _cvMyself.FindName("_elSize") as Ellipse;
 

@@ -52,7 +52,8 @@ namespace InkPresentationSample_StrokeSize
         public UCInk(Size sz, bool bEditable)
         {
             System.IO.Stream oStream = GetType().Assembly.GetManifestResourceStream("InkPresentationSample_StrokeSize.UCInk.xaml");
-            _cvMyself = this.InitializeFromXaml(new System.IO.StreamReader(oStream).ReadToEnd()) as Canvas;
+            using (System.IO.StreamReader oReader = new System.IO.StreamReader(oStream))
+                _cvMyself = this.InitializeFromXaml(oReader.ReadToEnd()) as Canvas;
             _ink = _cvMyself.FindName("ink") as InkPresenter;
  
             UpdateSize(sz);
@@ -206,6 +207,7 @@ namespace InkPresentationSample_StrokeSize
             if (bClearBackImage)
             {
                 _ink.Background = null;
+                _BackImage = null;
             }
             Flush_oUndoBuffer();
         }

@@ -66,7 +66,8 @@ namespace InkPresentationSample_StrokeSize
         public UCColorPalette()
         {
             Stream oStream = GetType().Assembly.GetManifestResourceStream("InkPresentationSample_StrokeSize.UCColorPalette.xaml");
-            _cvMyself = this.InitializeFromXaml(new StreamReader(oStream).ReadToEnd()) as Canvas;
+            using (StreamReader oReader = new StreamReader(oStream))
+                _cvMyself = this.InitializeFromXaml(oReader.ReadToEnd()) as Canvas;
             _btnCurColor = _cvMyself.FindName("_btnCurColor") as Rectangle;
             _rcPalette = _cvMyself.FindName("_rcPalette") as Rectangle;
             _cvCurColor = _cvMyself.FindName("_cvCurColor") as Canvas;
