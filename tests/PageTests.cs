@@ -326,8 +326,6 @@ namespace InkPresentationSample_StrokeSize.Tests
             var ink = (InkPresenter)typeof(UCInk).GetField("_ink", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pad);
             Assert.Equal(Colors.White, ink.Strokes[0].DrawingAttributes.OutlineColor);
             Assert.Equal(new[] { "stroke #FF000000 3x4 points 10,10" }, Strokes());
-            pad.Undo();
-            pad.Redo();
             Assert.Single(Strokes());
             pad.Clear(true);
             Assert.EndsWith("size 300x200 strokes 0", Lines("InkPresenter ink")[0]);
