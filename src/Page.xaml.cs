@@ -73,7 +73,7 @@ namespace InkPresentationSample_StrokeSize
             BuildPaletteColors();
 
             // Size must be set before CreateInkEditor, which copies it into the new editor.
-            _oBrushSize.StokeSize = 6;
+            _oBrushSize.StrokeSize = 6;
             _oBrushSize.Color = _oPalette.Color;
             _oBrushSize.SizeChanged += new EventHandler(_oBrushSize_SizeChanged);
 
@@ -84,7 +84,7 @@ namespace InkPresentationSample_StrokeSize
         void _oBrushSize_SizeChanged(object sender, EventArgs e)
         {
             // Brush size is square, so stroke width and height always match.
-            _oInkEditor.StrokeSize = new Size(_oBrushSize.StokeSize, _oBrushSize.StokeSize);
+            _oInkEditor.StrokeSize = new Size(_oBrushSize.StrokeSize, _oBrushSize.StrokeSize);
         }
 
         void BrowserHost_Resize(object sender, EventArgs e)
@@ -156,7 +156,7 @@ namespace InkPresentationSample_StrokeSize
         {
             _oInkEditor = new UCInk( _szInk, true );
             _oInkEditor.BackImage = GetImageRandom();
-            _oInkEditor.StrokeSize = new Size(_oBrushSize.StokeSize, _oBrushSize.StokeSize);
+            _oInkEditor.StrokeSize = new Size(_oBrushSize.StrokeSize, _oBrushSize.StrokeSize);
             if (_oPalette != null)
                 _oInkEditor.StrokeColor = _oPalette.Color;
             

@@ -64,7 +64,7 @@ namespace InkPresentationSample_StrokeSize
 
         }
 
-        public double StokeSize
+        public double StrokeSize
         {
             get { return _dStrokeSize; }
             set
@@ -134,13 +134,13 @@ namespace InkPresentationSample_StrokeSize
         {
             // The preview updates while dragging through ValueChanging, but SizeChanged is raised
             // only here, once the slider reports a settled change.
-            StokeSize = GetStrokeSizeFromSlider();
+            StrokeSize = GetStrokeSizeFromSlider();
             OnSizeChanged();
         }
 
         private void _oSizeSlider_ValueChanging(object sender, EventArgs e)
         {
-            StokeSize = GetStrokeSizeFromSlider();
+            StrokeSize = GetStrokeSizeFromSlider();
         }
 
 
@@ -152,7 +152,7 @@ namespace InkPresentationSample_StrokeSize
             _oSizeSlider.SliderLength = (int)(this.Width - 80);
             _rcPalette.Width = this.Width - 45;
             _cvColorSet.Width = _rcPalette.Width;
-            StokeSize = 6;
+            StrokeSize = 6;
         }
 
         #region Mouse Event
