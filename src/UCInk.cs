@@ -130,9 +130,9 @@ namespace InkPresentationSample_StrokeSize
 
             // Any new stroke makes the undone strokes unreachable, so redo is emptied, as in
             // ordinary undo history.
-            Flush_oUndoBuffer();
+            FlushUndoBuffer();
         }
-        void Flush_oUndoBuffer()
+        void FlushUndoBuffer()
         {
             _oUndoBuffer.Clear();
         }
@@ -201,7 +201,7 @@ namespace InkPresentationSample_StrokeSize
                 _ink.Background = null;
                 _BackImage = null;
             }
-            Flush_oUndoBuffer();
+            FlushUndoBuffer();
         }
 
     }
