@@ -213,7 +213,7 @@ namespace InkPresentationSample_StrokeSize
 
             int nCol = 1;
             int nRow = 1;
-            int nMaxCurlView = 3; // 한 행에 표시할 컬럼의 개수
+            int nMaxColView = 3; // 한 행에 표시할 컬럼의 개수
 
             Size szSplit = new Size(10, 10); // 각 UIInk 간의 에디터 사이즈.
 
@@ -231,7 +231,7 @@ namespace InkPresentationSample_StrokeSize
                 ucInk.SetValue(Canvas.TopProperty, (_szInk.Height + szSplit.Height) * (nRow - 1));
                
                 nCol++;
-                if (nCol > nMaxCurlView)
+                if (nCol > nMaxColView)
                 {
                     nCol = 1;
                     nRow++;
