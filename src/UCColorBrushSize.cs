@@ -210,9 +210,9 @@ namespace InkPresentationSample_StrokeSize
                 return;
 
             Ellipse el = sender as Ellipse;
-            SolidColorBrush cap = el.Fill as SolidColorBrush;
+            SolidColorBrush oBrush = el.Fill as SolidColorBrush;
 
-            SetColor(cap.Color);
+            SetColor(oBrush.Color);
 
 
             // Picking a colour closes the palette only in Toggle mode.
