@@ -53,7 +53,7 @@ namespace InkPresentationSample_StrokeSize
 
         private bool _bToggleShow = false;
 
-        private Color _color = Color.FromArgb(255, 255, 255, 255);
+        private Color _color = Colors.White;
         public Color Color
         {
             set

@@ -55,7 +55,7 @@ namespace InkPresentationSample_StrokeSize
 
         List<Color> _oColorList = new List<Color>();
         
-        Color _color = Color.FromArgb(255, 255, 255, 255); // default
+        Color _color = Colors.White; // default
 
         public Color Color {
             get { return _color; }
