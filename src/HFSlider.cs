@@ -193,12 +193,12 @@ namespace InkPresentationSample_StrokeSize
         {
             // With the range 2 to 40 on a 100 pixel track, an offset of 25 gives 2 + 0.25 * 38 =
             // 11.5, which rounds to 12.
-            double nValue = MinValue + (_tfTranslate.X / _rcSliderTrack.Width) * (MaxValue - MinValue);
+            double dValue = MinValue + (_tfTranslate.X / _rcSliderTrack.Width) * (MaxValue - MinValue);
             if (NumberType == NumberType.Integer)
             {
-                nValue = Math.Round(nValue);
+                dValue = Math.Round(dValue);
             }
-            return nValue;
+            return dValue;
         }
 
         private void OnValueChanged()
