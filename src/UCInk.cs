@@ -144,9 +144,9 @@ namespace InkPresentationSample_StrokeSize
                 return;
             
             _BackImage = uri;
-            ImageBrush imgr = new ImageBrush();
-            imgr.ImageSource = _BackImage;
-            _ink.Background = imgr;
+            ImageBrush oBrush = new ImageBrush();
+            oBrush.ImageSource = _BackImage;
+            _ink.Background = oBrush;
         }
         void UpdateSize( Size sz )
         {
